@@ -105,7 +105,7 @@ namespace garnolor.Controllers
                 //将文件复制到目录
                 foreach (string res in e)
                 {
-                    string org = res.Replace(downPath + "\\", "");
+                    string org = res.Replace(downPath + Path.DirectorySeparatorChar, "");
                     string path = installPath + "\\" + org;
 
                     var info = new FileInfo(path);
