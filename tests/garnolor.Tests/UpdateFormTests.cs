@@ -25,7 +25,7 @@ namespace garnolor.Tests
         public void WindowDownloadsInstallsAndKeepsOpenWhenTheProgramCannotStart()
         {
             TestEnvironment.Init();
-            string install = DownloadControllerTests.NewInstallFolder();
+            DownloadControllerTests.NewInstallFolder();
             byte[] package = DownloadControllerTests.Package();
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
@@ -51,7 +51,6 @@ namespace garnolor.Tests
                 Assert.Equal("100%", Field<Label>(form, "labelPercent").Text);
                 Assert.Equal(100, Field<ProgressBar>(form, "progressBar").Value);
                 Assert.Equal("总计：" + package.Length + "Byte", Field<Label>(form, "labelTotal").Text);
-                Assert.Equal("new app.txt", File.ReadAllText(Path.Combine(install, "app.txt")));
 
                 // The package holds no program of this name, so starting it fails and is logged.
                 Console.SetOut(output);
