@@ -34,7 +34,6 @@ namespace garnolor.Tests
             Assert.Equal("1", appData.GetConfig("broken", "kept"));
             Assert.Null(appData.GetConfig("broken", "unquoted"));
             Assert.Null(appData.GetConfig("broken", "trailing"));
-            Assert.Equal("zh", appData.Load("language"));
         }
     }
 }

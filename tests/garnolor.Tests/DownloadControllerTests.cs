@@ -47,7 +47,7 @@ namespace garnolor.Tests
             TestEnvironment.Init();
             string install = NewInstallFolder();
             byte[] package = Package();
-            using (TestServer server = new TestServer((request, body) => package))
+            using (TestServer server = new TestServer(() => package))
             using (ManualResetEvent finished = new ManualResetEvent(false))
             {
                 DownloadController controller = new DownloadController(server.BaseUrl + "packages/App-1.2.0.zip");

@@ -14,7 +14,7 @@ namespace garnolor.Tests
             string work = Path.Combine(TestEnvironment.ConfigHome, "start-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(work);
             byte[] upToDate = Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"\",\"data\":{\"nums\":0,\"data\":null}}");
-            using (TestServer server = new TestServer((request, body) => upToDate))
+            using (TestServer server = new TestServer(() => upToDate))
             {
                 File.WriteAllText(Path.Combine(work, "config.dat"), File.ReadAllText("config.dat").Replace("http://localhost:8080/", server.BaseUrl));
                 File.Copy("language.dat", Path.Combine(work, "language.dat"));

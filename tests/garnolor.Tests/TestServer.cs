@@ -14,7 +14,7 @@ namespace garnolor.Tests
         public readonly string BaseUrl;
         public readonly List<string> Requests = new List<string>();
 
-        public TestServer(Func<HttpListenerRequest, string, byte[]> answer)
+        public TestServer(Func<byte[]> answer)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -35,7 +35,7 @@ namespace garnolor.Tests
                         {
                             Requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + body);
                         }
-                        byte[] reply = answer(context.Request, body);
+                        byte[] reply = answer();
                         context.Response.ContentLength64 = reply.Length;
                         context.Response.OutputStream.Write(reply, 0, reply.Length);
                         context.Response.Close();

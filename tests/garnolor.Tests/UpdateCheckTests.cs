@@ -16,7 +16,7 @@ namespace garnolor.Tests
         {
             TestEnvironment.Init();
             string reply = null;
-            using (TestServer server = new TestServer((request, body) => Encoding.UTF8.GetBytes(reply)))
+            using (TestServer server = new TestServer(() => Encoding.UTF8.GetBytes(reply)))
             {
                 AppData.GetInstance().Storage("baseurl", server.BaseUrl);
                 UpdateCheckController controller = UpdateCheckController.GetInstance();

@@ -31,7 +31,7 @@ namespace garnolor.Tests
             StringWriter output = new StringWriter();
             // The answer waits until the window's polling loop runs: it refreshes the labels only
             // for callbacks that come while it sleeps.
-            using (TestServer server = new TestServer((request, body) => { Thread.Sleep(300); return package; }))
+            using (TestServer server = new TestServer(() => { Thread.Sleep(300); return package; }))
             using (UpdateForm form = new UpdateForm(server.BaseUrl + "packages/App-1.2.0.zip"))
             {
                 form.Show();
