@@ -40,12 +40,14 @@ namespace garnolor.Src
             string fileDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\"
                 + baseStorage.GetApplicationName();
             string fileName = fileDir + "\\" + filename;
+            //源文件在程序所在目录，与工作目录无关
+            string source = Path.Combine(Path.GetDirectoryName(typeof(AppData).Assembly.Location), filename);
             if (!Directory.Exists(fileDir))
             {
                 try
                 {
                     Directory.CreateDirectory(fileDir);
-                    File.Copy(filename, fileName);
+                    File.Copy(source, fileName);
                 }
                 catch
                 {
@@ -57,10 +59,10 @@ namespace garnolor.Src
                 //判断源码库是否为最新
                 try
                 {
-                    if (File.GetLastWriteTime(fileName) < File.GetLastWriteTime(filename))
+                    if (File.GetLastWriteTime(fileName) < File.GetLastWriteTime(source))
                     {
                         File.Delete(fileName);
-                        File.Copy(filename, fileName);
+                        File.Copy(source, fileName);
                     }
                 }
                 catch (Exception)
@@ -174,7 +176,7 @@ namespace garnolor.Src
                                         }
 
                                         if (start == chars.Length) {
-                                            Dicts.Add(mainkey, config);
+                                            Dicts[mainkey] = config;
                                             flag = 0;
                                         }
                                     }
@@ -209,7 +211,7 @@ namespace garnolor.Src
                                             continue;
 
                                         string value = GetLabel(chars, start, out start);
-                                        if (key == value)
+                                        if (value == null)
                                             continue;
 
 
@@ -241,7 +243,7 @@ namespace garnolor.Src
         //得到下一个标签,跳过空白区
         private string GetLabel(char[] str, int start, out int end)
         {
-            char[] name = new char[100];
+            char[] name = new char[str.Length];
             end = start;
             int j = 0;
 
@@ -259,9 +261,9 @@ namespace garnolor.Src
                 return null;
 
             //解析检测结束 预存借点名称字符串'\"'开头
-            for (; end < str.Length && j < 100 && str[end] != '\"'; j++)
+            for (; end < str.Length && j < name.Length && str[end] != '\"'; j++)
             {
-                if (str[end] == '\\' && end + 1 < str.Length && str[end + 1] == '\"')
+                if (str[end] == '\\' && end + 1 < str.Length && (str[end + 1] == '\"' || str[end + 1] == '\\'))
                 {
                     name[j] = str[end + 1];
                     end += 2;
@@ -271,7 +273,7 @@ namespace garnolor.Src
             }
 
 
-            if (end >= str.Length || j >= 100)
+            if (end >= str.Length || j >= name.Length)
                 return null;
 
 
@@ -322,7 +324,7 @@ namespace garnolor.Src
                         fw.WriteLine("\"" + d.Key + "\":{");
                         foreach (KeyValuePair<string, string> c in d.Value.Config)
                         {
-                            fw.WriteLine("\"{0}\":\"{1}\"", c.Key, c.Value);
+                            fw.WriteLine("\"{0}\":\"{1}\"", c.Key, c.Value.Replace("\\", "\\\\").Replace("\"", "\\\""));
 
                         }
                         fw.WriteLine("}");

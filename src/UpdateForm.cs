@@ -221,6 +221,13 @@ namespace garnolor
 
         private void DownloadCompletedEventCallback(object sender, AsyncCompletedEventArgs e)
         {
+            // A failed or cancelled download is not shown as done: the bar and the button keep
+            // their state, and complete ends the polling and speed loops.
+            if (e.Error != null || e.Cancelled)
+            {
+                this.complete = true;
+                return;
+            }
             // Completion forces the received size to the total and the percentage to 100, so the
             // last refresh shows a full bar even if the last progress event reported less.
             BytesReceived = TotalBytesToReceive;

@@ -8,6 +8,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using SharpCompress.Archives;
+using SharpCompress.Common;
 
 namespace garnolor.Controllers
 {
@@ -86,6 +88,9 @@ namespace garnolor.Controllers
         private void DownloadCompletedCallback(object sender, AsyncCompletedEventArgs e)
         {
             Fn_DownlaodCompleteEvent?.Invoke(sender, e);
+            //下载失败或被取消，不解压
+            if (e.Error != null || e.Cancelled)
+                return;
             Console.WriteLine("接受完成！");
             //解除对进程的占用
             Thread thread = new Thread(new ThreadStart(downFinishHandle));
@@ -97,6 +102,9 @@ namespace garnolor.Controllers
 
             //解压文件到指定目录
             IEnumerable<string> e = DecompressFileCompatibly(filename, downPath);
+            //解压失败，不报告完成
+            if (e == null)
+                return;
 
 
             if (e != null && e.Count() != 0)
@@ -184,12 +192,14 @@ namespace garnolor.Controllers
 
         public static IEnumerable<string> DecompressFileCompatibly(string target, string outPath)
         {
+            IArchive archive = null;
             try
             {
-                ZipArchive archive = ZipFile.Open(target, ZipArchiveMode.Read);
+                //按文件内容识别zip或rar
+                archive = ArchiveFactory.Open(target);
                 //读取所有文件的
-                var filenames = archive.Entries.Select(e => e.FullName).ToList();
-                archive.ExtractToDirectory(outPath);
+                var filenames = archive.Entries.Select(e => e.Key).ToList();
+                archive.WriteToDirectory(outPath, new ExtractionOptions { ExtractFullPath = true });
                 var targetsPath = filenames.Where(f => File.Exists(Path.Combine(outPath, f))).Select(f => Path.Combine(outPath, f)).ToList();
                 archive.Dispose();
                 archive = null;
@@ -197,8 +207,13 @@ namespace garnolor.Controllers
 
                 return targetsPath;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine("DecompressFileCompatibly:{0}", ex);
+            }
+            finally
+            {
+                archive?.Dispose();
             }
             return null;
 

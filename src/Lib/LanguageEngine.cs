@@ -52,21 +52,23 @@ namespace garnolor.Lib
                 + baseStorage.GetApplicationName();
 
             string fileName = fileDir + "\\" + filename;
+            //源文件在程序所在目录，与工作目录无关
+            string source = Path.Combine(Path.GetDirectoryName(typeof(LanguageEngine).Assembly.Location), filename);
 
             if (!Directory.Exists(fileDir))
             {
                 Directory.CreateDirectory(fileDir);
-                File.Copy(filename, fileName);
+                File.Copy(source, fileName);
             }
 
             else//判断源码库是否为最新
             {
                 try
                 {
-                    if (File.GetLastWriteTime(fileName) < File.GetLastWriteTime(filename))
+                    if (File.GetLastWriteTime(fileName) < File.GetLastWriteTime(source))
                     {
                         File.Delete(fileName);
-                        File.Copy(filename, fileName);
+                        File.Copy(source, fileName);
                     }
                 }
                 catch (Exception e)
@@ -197,7 +199,7 @@ namespace garnolor.Lib
 
             public void AddBind(string id, string name)
             {
-                dicts.Add(id.ToLower(), name);
+                dicts[id.ToLower()] = name;
             }
         }
         private void loadText()
@@ -300,7 +302,7 @@ namespace garnolor.Lib
                                         }
 
                                         if (start == chars.Length) {
-                                            dictionaries.Add(mainkey, letempagao);
+                                            dictionaries[mainkey] = letempagao;
                                             flag = 0;
                                         }
                                     }
@@ -335,7 +337,7 @@ namespace garnolor.Lib
                                             continue;
 
                                         string value = GetLabel(chars, start, out start);
-                                        if (key == value)
+                                        if (value == null)
                                             continue;
 
 

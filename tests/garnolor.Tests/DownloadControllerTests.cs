@@ -30,6 +30,9 @@ namespace garnolor.Tests
             }
         }
 
+        // The same package as a rar archive with stored files.
+        private const string RarPackage = "UmFyIRoHAM+QcwAADQAAAAAAAACKVXQAgCcACwAAAAsAAAACqfv1TwAAIVoUMAcAIAAAAGFwcC50eHRuZXcgYXBwLnR4dLe0dACALgASAAAAEgAAAAIV6OeVAAAhWhQwDgAgAAAAc3ViXHJlYWRtZS50eHRuZXcgc3ViL3JlYWRtZS50eHTEPXsAQAcA";
+
         // Points the install folder at a new temporary one holding a read-only app.txt.
         public static string NewInstallFolder()
         {
@@ -41,16 +44,18 @@ namespace garnolor.Tests
             return install;
         }
 
-        [Fact]
-        public void DownloadedPackageIsInstalledAtItsRelativePaths()
+        [Theory]
+        [InlineData("zip")]
+        [InlineData("rar")]
+        public void DownloadedPackageIsInstalledAtItsRelativePaths(string type)
         {
             TestEnvironment.Init();
             string install = NewInstallFolder();
-            byte[] package = Package();
+            byte[] package = type == "zip" ? Package() : Convert.FromBase64String(RarPackage);
             using (TestServer server = new TestServer(() => package))
             using (ManualResetEvent finished = new ManualResetEvent(false))
             {
-                DownloadController controller = new DownloadController(server.BaseUrl + "packages/App-1.2.0.zip");
+                DownloadController controller = new DownloadController(server.BaseUrl + "packages/App-1.2.0." + type);
                 long total = 0;
                 controller.Fn_DownloadPrecentCallback += (sender, e) => total = e.TotalBytesToReceive;
                 controller.Fn_FinishUpdate += () => finished.Set();
@@ -63,6 +68,36 @@ namespace garnolor.Tests
             Assert.Equal("new app.txt", File.ReadAllText(Path.Combine(install, "app.txt")));
             Assert.Equal("new sub/readme.txt", File.ReadAllText(Path.Combine(install, "sub", "readme.txt")));
             Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(install, "download")));
+        }
+
+        // A server that is gone fails the download; bytes that are no archive fail the unpacking.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FailedDownloadOrUnpackingIsNotReportedAsFinished(bool serverUp)
+        {
+            TestEnvironment.Init();
+            string install = NewInstallFolder();
+            using (TestServer server = new TestServer(() => Encoding.UTF8.GetBytes("no archive")))
+            using (ManualResetEvent completed = new ManualResetEvent(false))
+            using (ManualResetEvent finished = new ManualResetEvent(false))
+            {
+                if (!serverUp)
+                {
+                    server.Dispose();
+                }
+                DownloadController controller = new DownloadController(server.BaseUrl + "packages/App-1.2.0.zip");
+                Exception error = null;
+                controller.Fn_DownlaodCompleteEvent += (sender, e) => { error = e.Error; completed.Set(); };
+                controller.Fn_FinishUpdate += () => finished.Set();
+
+                controller.DownLoadHandle();
+
+                Assert.True(completed.WaitOne(TimeSpan.FromSeconds(30)));
+                Assert.Equal(serverUp, error == null);
+                Assert.False(finished.WaitOne(TimeSpan.FromSeconds(2)));
+            }
+            Assert.Equal("old", File.ReadAllText(Path.Combine(install, "app.txt")));
         }
     }
 }

@@ -16,9 +16,15 @@ namespace garnolor.Tests
             byte[] upToDate = Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"\",\"data\":{\"nums\":0,\"data\":null}}");
             using (TestServer server = new TestServer(() => upToDate))
             {
-                File.WriteAllText(Path.Combine(work, "config.dat"), File.ReadAllText("config.dat").Replace("http://localhost:8080/", server.BaseUrl));
-                File.Copy("language.dat", Path.Combine(work, "language.dat"));
-                ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(UpdateForm).Assembly.Location + "\" Demo");
+                // The program and its files lie in a folder of their own, not in the working directory.
+                string program = Path.Combine(work, "program");
+                Directory.CreateDirectory(program);
+                foreach (string file in new[] { "garnolor.exe", "Newtonsoft.Json.dll", "language.dat" })
+                {
+                    File.Copy(file, Path.Combine(program, file));
+                }
+                File.WriteAllText(Path.Combine(program, "config.dat"), File.ReadAllText("config.dat").Replace("http://localhost:8080/", server.BaseUrl));
+                ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(program, "garnolor.exe") + "\" Demo");
                 start.WorkingDirectory = work;
                 start.UseShellExecute = false;
                 start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(work, "appdata");

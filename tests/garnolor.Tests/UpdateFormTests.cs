@@ -80,5 +80,27 @@ namespace garnolor.Tests
                 Assert.NotNull(close.Image);
             }
         }
+
+        [Fact]
+        public void FailedDownloadIsNotShownAsDone()
+        {
+            TestEnvironment.Init();
+            DownloadControllerTests.NewInstallFolder();
+            TestServer server = new TestServer(() => new byte[0]);
+            server.Dispose();
+            using (UpdateForm form = new UpdateForm(server.BaseUrl + "packages/App-1.2.0.zip"))
+            {
+                form.Show();
+                // The failure ends the polling and speed loops.
+                Assert.True(Field<Thread>(form, "thread").Join(TimeSpan.FromSeconds(30)));
+                Assert.True(Field<Thread>(form, "threadUpSpeed").Join(TimeSpan.FromSeconds(5)));
+                Application.DoEvents();
+
+                RoundButton button = Field<RoundButton>(form, "roundButton1");
+                Assert.Equal("等待下载", button.EXText);
+                Assert.False(button.Enabled);
+                Assert.NotEqual(100, Field<ProgressBar>(form, "progressBar").Value);
+            }
+        }
     }
 }
