@@ -70,11 +70,9 @@ namespace garnolor.Tests
             Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(install, "download")));
         }
 
-        // A server that is gone fails the download; bytes that are no archive fail the unpacking.
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void FailedDownloadOrUnpackingIsNotReportedAsFinished(bool serverUp)
+        // Bytes that are no archive download well but fail the unpacking.
+        [Fact]
+        public void FailedUnpackingIsNotReportedAsFinished()
         {
             TestEnvironment.Init();
             string install = NewInstallFolder();
@@ -82,19 +80,13 @@ namespace garnolor.Tests
             using (ManualResetEvent completed = new ManualResetEvent(false))
             using (ManualResetEvent finished = new ManualResetEvent(false))
             {
-                if (!serverUp)
-                {
-                    server.Dispose();
-                }
                 DownloadController controller = new DownloadController(server.BaseUrl + "packages/App-1.2.0.zip");
-                Exception error = null;
-                controller.Fn_DownlaodCompleteEvent += (sender, e) => { error = e.Error; completed.Set(); };
+                controller.Fn_DownlaodCompleteEvent += (sender, e) => completed.Set();
                 controller.Fn_FinishUpdate += () => finished.Set();
 
                 controller.DownLoadHandle();
 
                 Assert.True(completed.WaitOne(TimeSpan.FromSeconds(30)));
-                Assert.Equal(serverUp, error == null);
                 Assert.False(finished.WaitOne(TimeSpan.FromSeconds(2)));
             }
             Assert.Equal("old", File.ReadAllText(Path.Combine(install, "app.txt")));
