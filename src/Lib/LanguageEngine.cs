@@ -209,7 +209,7 @@ namespace garnolor.Lib
             {
                 using (StreamReader sr = new StreamReader(filename))
                 {
-                    language letempagao = null;
+                    language lan = null;
                     String line;
                     int flag = 0;
                     string mainkey = null;//第一层的父级键值
@@ -272,7 +272,7 @@ namespace garnolor.Lib
                                     continue;
 
 
-                                letempagao = new language();
+                                lan = new language();
                                 mainkey = label;
 
                                 flag++;
@@ -302,7 +302,7 @@ namespace garnolor.Lib
                                         }
 
                                         if (start == chars.Length) {
-                                            dictionaries[mainkey] = letempagao;
+                                            dictionaries[mainkey] = lan;
                                             flag = 0;
                                         }
                                     }
@@ -350,7 +350,7 @@ namespace garnolor.Lib
 
                                         if (start == chars.Length)
                                         {
-                                            letempagao.AddBind(key, value);
+                                            lan.AddBind(key, value);
                                         }
                                     }
                                 }
