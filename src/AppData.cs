@@ -110,7 +110,7 @@ namespace garnolor.Src
                                 //跳过空格或tab
                                 for (/*start已经指向应该数据类型，需要注意*/; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
                                 //结束
@@ -124,21 +124,21 @@ namespace garnolor.Src
                                 //跳过空格或tab
                                 for (; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
 
                                 if (start >= chars.Length)
                                     continue;
                                 //查找是否存在“{”，存在表示有更大的数据
-                                if (chars[start++] != (char)'{')
+                                if (chars[start++] != '{')
                                     continue;
 
 
                                 //跳过后面的空字串或tab
                                 for (; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                    if (chars[start] != '\t' && chars[start] != ' ')
                                         break;
                                 }
                                 //如果还有其他字符则为错误的
@@ -157,7 +157,7 @@ namespace garnolor.Src
                                 //跳过空格或tab
                                 for (/*start已经指向键值，需要注意*/; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
 
@@ -171,7 +171,7 @@ namespace garnolor.Src
                                         //跳过后面的空字串或tab
                                         for (;  start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                            if (chars[start] != '\t' && chars[start] != ' ')
                                                 break;
                                         }
 
@@ -189,7 +189,7 @@ namespace garnolor.Src
                                         //跳过空格或tab
                                         for (/*start已经指向应该数据类型，需要注意*/; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                            if (chars[start] != ' ' && chars[start] != '\t')
                                                 break;
                                         }
 
@@ -203,7 +203,7 @@ namespace garnolor.Src
                                         //跳过空格或tab
                                         for (; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                            if (chars[start] != ' ' && chars[start] != '\t')
                                                 break;
                                         }
 
@@ -218,7 +218,7 @@ namespace garnolor.Src
                                         //跳过后面的空字串或tab
                                         for (; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                            if (chars[start] != '\t' && chars[start] != ' ')
                                                 break;
                                         }
 
@@ -250,14 +250,14 @@ namespace garnolor.Src
             //忽略空格和\t
             for (; end < str.Length; ++end)
             {
-                if (str[end] != (char)' ' && str[end] != (char)'\t')
+                if (str[end] != ' ' && str[end] != '\t')
                     break;
             }
             //尝试解析？开头
             if (end >= str.Length)
                 return null;
 
-            if (str[end++] != (char)'\"')
+            if (str[end++] != '\"')
                 return null;
 
             //解析检测结束 预存借点名称字符串'\"'开头

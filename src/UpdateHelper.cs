@@ -152,7 +152,7 @@ namespace garnolor.Src
         {
             DateTime dt = System.DateTime.Now;
             dt = dt.ToUniversalTime();
-            long timestamp = dt.Ticks / 10000000 - 62135596800;
+            long timestamp = dt.Ticks / TimeSpan.TicksPerSecond - 62135596800;
             return timestamp.ToString();
         }
 

@@ -236,7 +236,7 @@ namespace garnolor.Lib
                                 //跳过空格或tab
                                 for (/*start已经指向应该数据类型，需要注意*/; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
                                 //结束
@@ -250,21 +250,21 @@ namespace garnolor.Lib
                                 //跳过空格或tab
                                 for (; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
 
                                 if (start >= chars.Length)
                                     continue;
                                 //查找是否存在“{”，存在表示有更大的数据
-                                if (chars[start++] != (char)'{')
+                                if (chars[start++] != '{')
                                     continue;
 
 
                                 //跳过后面的空字串或tab
                                 for (; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                    if (chars[start] != '\t' && chars[start] != ' ')
                                         break;
                                 }
                                 //如果还有其他字符则为错误的
@@ -283,7 +283,7 @@ namespace garnolor.Lib
                                 //跳过空格或tab
                                 for (/*start已经指向键值，需要注意*/; start < chars.Length; start++)
                                 {
-                                    if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                    if (chars[start] != ' ' && chars[start] != '\t')
                                         break;
                                 }
 
@@ -297,7 +297,7 @@ namespace garnolor.Lib
                                         //跳过后面的空字串或tab
                                         for (; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                            if (chars[start] != '\t' && chars[start] != ' ')
                                                 break;
                                         }
 
@@ -315,7 +315,7 @@ namespace garnolor.Lib
                                         //跳过空格或tab
                                         for (/*start已经指向应该数据类型，需要注意*/; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                            if (chars[start] != ' ' && chars[start] != '\t')
                                                 break;
                                         }
 
@@ -329,7 +329,7 @@ namespace garnolor.Lib
                                         //跳过空格或tab
                                         for (; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)' ' && chars[start] != (char)'\t')
+                                            if (chars[start] != ' ' && chars[start] != '\t')
                                                 break;
                                         }
 
@@ -344,7 +344,7 @@ namespace garnolor.Lib
                                         //跳过后面的空字串或tab
                                         for (; start < chars.Length; start++)
                                         {
-                                            if (chars[start] != (char)'\t' && chars[start] != (char)' ')
+                                            if (chars[start] != '\t' && chars[start] != ' ')
                                                 break;
                                         }
 
@@ -377,18 +377,18 @@ namespace garnolor.Lib
             //忽略空格和\t
             for (; end < str.Length; ++end)
             {
-                if (str[end] != (char)' ' && str[end] != (char)'\t')
+                if (str[end] != ' ' && str[end] != '\t')
                     break;
             }
             //尝试解析？开头
             if (end >= str.Length)
                 return null;
 
-            if (str[end++] != (char)'\"')
+            if (str[end++] != '\"')
                 return null;
 
             //解析检测结束 预存借点名称字符串'\"'开头
-            for (; end < str.Length && j < 500 && str[end] != '\"'; j++)
+            for (; end < str.Length && j < name.Length && str[end] != '\"'; j++)
             {
                 if (str[end] == '\\' && end + 1 < str.Length && str[end + 1] == '\"')
                 {
@@ -400,7 +400,7 @@ namespace garnolor.Lib
             }
 
 
-            if (end >= str.Length || j >= 500)
+            if (end >= str.Length || j >= name.Length)
                 return null;
 
 
