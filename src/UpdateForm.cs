@@ -17,7 +17,7 @@ namespace garnolor
     {
         private int oldX;
         private int oldY;
-        private string baseurl;
+        private string downloadUrl;
         private DownloadController downloadController;
         private string stringWaitDownload = "WaitDownLoad";
         private string stringWaitUpdate = "WaitUpdate";
@@ -42,7 +42,7 @@ namespace garnolor
             // 关闭跨线程调用检查
             Control.CheckForIllegalCrossThreadCalls = false;
 
-            this.baseurl = url;
+            this.downloadUrl = url;
             // 初始化上下文
             this.InitializeComponent();
             // 加载UI
@@ -69,7 +69,7 @@ namespace garnolor
             lan.ChangeLanguage(language);
 
             // 初始化下载器
-            this.downloadController = new DownloadController(baseurl);
+            this.downloadController = new DownloadController(downloadUrl);
             // The handlers are attached before the worker thread starts, so no callback can fire
             // before they are in place.
             this.downloadController.Fn_DownlaodCompleteEvent += new DownloadCompletedEventCallback(DownloadCompletedEventCallback);
