@@ -4,7 +4,6 @@ using System.Net;
 using System.IO;
 using garnolor.Src;
 using System.ComponentModel;
-using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -101,17 +100,17 @@ namespace garnolor.Controllers
         {
 
             //解压文件到指定目录
-            IEnumerable<string> e = DecompressFileCompatibly(filename, downPath);
+            IEnumerable<string> files = DecompressFileCompatibly(filename, downPath);
             //解压失败，不报告完成
-            if (e == null)
+            if (files == null)
                 return;
 
 
-            if (e != null && e.Count() != 0)
+            if (files != null && files.Count() != 0)
             {
 
                 //将文件复制到目录
-                foreach (string res in e)
+                foreach (string res in files)
                 {
                     string org = res.Replace(downPath + Path.DirectorySeparatorChar, "");
                     string path = installPath + "\\" + org;
