@@ -27,7 +27,6 @@ namespace garnolor.Src
         {
             //获取操作系统Name
             var system = Environment.OSVersion;
-            var os = system.Platform;
             var major = system.Version.Major;
             var minor = system.Version.Minor;
 
@@ -127,7 +126,7 @@ namespace garnolor.Src
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return null;
             }
